@@ -286,7 +286,7 @@ namespace AntMission
             Vector2 titlePosition = new Vector2(viewport.Center.X, viewport.Top + 60);
             Vector2 titleOrigin = font.MeasureString(menuTitle) / 2;
             // The title fades with the screen by taking TransitionAlpha as its alpha.
-            Color titleColor = new Color(192, 192, 192, TransitionAlpha);
+            Color titleColor = new Color(192, 192, 192, (int)TransitionAlpha);
             float titleScale = 1.25f;
 
             // The title slides up by as much as 100 px while off screen.

@@ -154,7 +154,7 @@ namespace AntMission
                                                           (int)textSize.Y + 32);
 
             // Fade the popup alpha during transitions.
-            Color colour = new Color(255, 255, 255, TransitionAlpha);
+            Color colour = new Color(255, 255, 255, (int)TransitionAlpha);
 
             // Draw the background rectangle.
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
