@@ -61,6 +61,16 @@ namespace AntMission.Tests
             throw new Exception(typeof(T).Name + " never came up; screens: " + string.Join(", ", Screens.GetScreens().Select(s => s.GetType().Name)));
         }
 
+        /// <summary>
+        /// Runs frames until no screen of type T is left.
+        /// </summary>
+        public void WaitGone<T>() where T : GameScreen
+        {
+            for (int i = 0; i < 200 && Screens.GetScreens().OfType<T>().Any(); i++)
+                Game.RunOneFrame();
+            Assert.DoesNotContain(Screens.GetScreens(), s => s is T);
+        }
+
         public GameScreen Focused
         {
             get
