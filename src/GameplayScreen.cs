@@ -18,7 +18,7 @@ namespace AntMission
     /// that speeds up each level. gameType 1 spends lives on a death; in gameType 2 lives never
     /// drop and the score is never written.
     /// </summary>
-    internal class GameplayScreen : GameScreen
+    public class GameplayScreen : GameScreen
     {
         #region High Score Data
         [Serializable]

@@ -16,7 +16,7 @@ namespace AntMission
     /// <summary>
     /// The main menu screen is the first thing displayed when the game starts up.
     /// </summary>
-    class MainMenuScreen : MenuScreen
+    public class MainMenuScreen : MenuScreen
     {
         #region Fields
         ContentManager content;

@@ -10,7 +10,7 @@ namespace AntMission
     /// One entry in a MenuScreen: a line of text that raises Selected when it is chosen. The
     /// selected entry is drawn in yellow and pulses.
     /// </summary>
-    class MenuEntry
+    public class MenuEntry
     {
         #region Fields
 

@@ -10,7 +10,7 @@ namespace AntMission
     /// Custom EventArgs which includes the PlayerIndex of the player
     /// who triggered the event.
     /// </summary>
-    class PlayerIndexEventArgs : EventArgs
+    public class PlayerIndexEventArgs : EventArgs
     {
 
         private PlayerIndex playerIndex;
