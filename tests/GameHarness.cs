@@ -33,6 +33,8 @@ namespace AntMission.Tests
             Guide.IsTrialMode = trial;
             Gamer.SignedInGamers.SignIn(PlayerIndex.One, null);
             AntMissionGame.Random = new Random();
+            // A fresh start: no storage device chosen yet, as in a new run of the game.
+            typeof(MainMenuScreen).GetField("sDevice", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 
             Game = new AntMissionGame();
             Game.RunOneFrame();
@@ -47,14 +49,14 @@ namespace AntMission.Tests
         }
 
         /// <summary>
-        /// Runs frames until a screen of type T is up and fully on.
+        /// Runs frames until a screen of type T is up and, unless told otherwise, fully on.
         /// </summary>
-        public T WaitFor<T>() where T : GameScreen
+        public T WaitFor<T>(bool fullyOn = true) where T : GameScreen
         {
             for (int i = 0; i < 200; i++)
             {
                 T screen = Screens.GetScreens().OfType<T>().FirstOrDefault();
-                if (screen != null && screen.ScreenState == ScreenState.Active)
+                if (screen != null && (!fullyOn || screen.ScreenState == ScreenState.Active))
                     return screen;
                 Game.RunOneFrame();
             }
