@@ -112,6 +112,25 @@ namespace AntMission.Tests
             screen.Update(new GameTime(TimeSpan.FromMilliseconds(totalMilliseconds), TimeSpan.FromMilliseconds(milliseconds)), false, false);
         }
 
+        /// <summary>
+        /// What the action writes to standard output.
+        /// </summary>
+        public static string Output(Action action)
+        {
+            StringWriter output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString();
+        }
+
         public static List<string> EntryTexts(MenuScreen screen)
         {
             PropertyInfo entries = typeof(MenuScreen).GetProperty("MenuEntries", BindingFlags.Instance | BindingFlags.NonPublic);

@@ -237,6 +237,8 @@ namespace AntMission.Tests
 
                 GameHarness.Pad(gameplay, Buttons.Back);
                 Assert.Equal("LCD", GameHarness.Field<object>(gameplay, "currentMode").ToString());
+                // A frame in the LCD look, clock and all.
+                game.Frames(1);
                 GameHarness.Pad(gameplay, Buttons.Back);
                 Assert.Equal("Regular", GameHarness.Field<object>(gameplay, "currentMode").ToString());
                 Assert.False(Field<bool>(gameplay, "showBuyNow"));
@@ -260,18 +262,7 @@ namespace AntMission.Tests
                 GameHarness.Pad(gameplay, Buttons.Back);
                 GameHarness.Pad(gameplay, Buttons.Back);
                 Assert.True(Gamer.SignedInGamers[PlayerIndex.One].IsSignedInToLive);
-                StringWriter output = new StringWriter();
-                TextWriter console = Console.Out;
-                Console.SetOut(output);
-                try
-                {
-                    GameHarness.Pad(gameplay, Buttons.Back);
-                }
-                finally
-                {
-                    Console.SetOut(console);
-                }
-                Assert.Contains("Marketplace", output.ToString());
+                Assert.Contains("Marketplace", GameHarness.Output(() => GameHarness.Pad(gameplay, Buttons.Back)));
                 Assert.True(Guide.IsTrialMode);
             }
         }

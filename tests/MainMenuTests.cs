@@ -41,6 +41,19 @@ namespace AntMission.Tests
         }
 
         [Fact]
+        public void TellAFriendSignsInToLiveThenSendsTheMessage()
+        {
+            using (GameHarness game = new GameHarness())
+            {
+                game.Press(Keys.Down);
+                game.Press(Keys.Enter);
+                Assert.True(Gamer.SignedInGamers[PlayerIndex.One].IsSignedInToLive);
+
+                Assert.Contains("Message from " + Gamer.SignedInGamers[PlayerIndex.One].Gamertag + ": Check out", GameHarness.Output(() => game.Press(Keys.Enter)));
+            }
+        }
+
+        [Fact]
         public void CancelAsksToExitAndAcceptingEndsTheGame()
         {
             using (GameHarness game = new GameHarness())
