@@ -10,17 +10,12 @@ using Microsoft.Xna.Framework.Storage;
 
 namespace Microsoft.Xna.Framework.GamerServices
 {
+    /// <summary>
+    /// Where notifications would show; there are none here.
+    /// </summary>
     public enum NotificationPosition
     {
-        TopLeft,
         TopCenter,
-        TopRight,
-        CenterLeft,
-        Center,
-        CenterRight,
-        BottomLeft,
-        BottomCenter,
-        BottomRight,
     }
 
     public static class Guide
