@@ -410,9 +410,14 @@ namespace AntMission
                     else
                     {
 
+                        // As on the loss path, with no storage device, or one that is
+                        // disconnected, the win counts as saved at once so the screen can leave.
+                        if (sDevice == null || !sDevice.IsConnected)
+                            scoreSaved = true;
+
                         // savingScore is set before the save starts and is never cleared, so one
-                        // game writes its score at most once, even when the write throws and the
-                        // catch swallows it.
+                        // game writes its score at most once; when the write throws, the catch
+                        // counts the score as settled so the screen can still leave.
                         if ((!savingScore) && (!scoreSaved))
                         {
                             if (sDevice != null)
@@ -434,6 +439,7 @@ namespace AntMission
                                         }
                                         catch
                                         {
+                                            scoreSaved = true;
                                         }
                                     }
                                 }
@@ -481,6 +487,7 @@ namespace AntMission
                                     }
                                     catch
                                     {
+                                        scoreSaved = true;
                                     }
                                 }
                             }
@@ -522,7 +529,7 @@ namespace AntMission
         private void SaveHighScore(string player, int score)
         {
             // LoadHighScores opens the file in FileMode.Open and expects a table to exist already;
-            // a missing file throws, and Update's empty catch swallows the exception.
+            // a missing file throws, and Update's catch counts the score as settled.
             HighScoreData data = LoadHighScores(HighScoresFilename);
 
             StorageContainer container = sDevice.OpenContainer(HighScoresFilename);

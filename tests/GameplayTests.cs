@@ -79,6 +79,16 @@ namespace AntMission.Tests
             return lives;
         }
 
+        static void WinAllTenLevels(GameHarness game, GameplayScreen gameplay)
+        {
+            for (int level = 1; level <= 10; level++)
+            {
+                for (int berry = 1; berry <= 10; berry++)
+                    CarryBerry(game, gameplay);
+                game.Advance(gameplay, 4000);
+            }
+        }
+
         static T Field<T>(GameplayScreen gameplay, string name)
         {
             return GameHarness.Field<T>(gameplay, name);
@@ -167,12 +177,7 @@ namespace AntMission.Tests
                 using (FileStream stream = File.Create(table))
                     serializer.Serialize(stream, data);
 
-                for (int level = 1; level <= 10; level++)
-                {
-                    for (int berry = 1; berry <= 10; berry++)
-                        CarryBerry(game, gameplay);
-                    game.Advance(gameplay, 4000);
-                }
+                WinAllTenLevels(game, gameplay);
 
                 Assert.Equal(100 * 10 + 10 * 100 + 1000, Field<int>(gameplay, "currentScore"));
                 Assert.True(Field<bool>(gameplay, "newHighScore"));
@@ -182,6 +187,32 @@ namespace AntMission.Tests
                 string player = Gamer.SignedInGamers[PlayerIndex.One].Gamertag;
                 Assert.Equal(new[] { "Tobin", player, "Wren", "Pike", "Juno", "Oskar", "Nell", "Fitz", "Maple", "Quill" }, data.PlayerName);
                 Assert.Equal(new[] { 3000, 3000, 2500, 2250, 2000, 1500, 1250, 1000, 750, 500 }, data.Score);
+
+                game.Advance(gameplay, 5000);
+                game.WaitFor<MainMenuScreen>();
+            }
+        }
+
+        /// <summary>
+        /// The storage folder gone stands for a disconnected device; the table's file gone makes
+        /// the save throw. Either way the score is not kept, and the game still ends.
+        /// </summary>
+        [Theory]
+        [InlineData("AntMission")]
+        [InlineData("AntMission/AntMissionData/AntMissionData")]
+        public void WinningWithTheSavedScoresGoneStillReturnsToTheMainMenu(string removed)
+        {
+            using (GameHarness game = new GameHarness(trial: false))
+            {
+                GameplayScreen gameplay = Start(game, 1);
+                string path = Path.Combine(game.StorageFolder, removed);
+                if (Directory.Exists(path))
+                    Directory.Delete(path, true);
+                else
+                    File.Delete(path);
+
+                WinAllTenLevels(game, gameplay);
+                Assert.True(Field<bool>(gameplay, "gameWon"));
 
                 game.Advance(gameplay, 5000);
                 game.WaitFor<MainMenuScreen>();
