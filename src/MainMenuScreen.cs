@@ -128,6 +128,16 @@ namespace AntMission
 
             base.LoadContent();
         }
+
+
+        public override void UnloadContent()
+        {
+            audioEngine.Dispose();
+            waveBank.Dispose();
+            soundBank.Dispose();
+
+            base.UnloadContent();
+        }
         #endregion
 
 

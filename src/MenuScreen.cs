@@ -97,6 +97,18 @@ namespace AntMission
             base.LoadContent();
         }
 
+
+        /// <summary>
+        /// Unload the menu's graphics and the audio engine and banks it made.
+        /// </summary>
+        public override void UnloadContent()
+        {
+            content.Unload();
+            audioEngine.Dispose();
+            waveBank.Dispose();
+            soundBank.Dispose();
+        }
+
         #endregion
 
         #region Handle Input

@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -8,11 +10,25 @@ namespace AntMission.Tests
 {
     public class ScreensTests
     {
+        /// <summary>
+        /// Whether the audio engine and banks that the screen made in the given class's
+        /// LoadContent are all disposed.
+        /// </summary>
+        static bool AudioReleased(GameScreen screen, Type owner)
+        {
+            return new[] { "audioEngine", "waveBank", "soundBank" }.All(name =>
+            {
+                object audio = owner.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
+                return (bool)audio.GetType().GetProperty("IsDisposed").GetValue(audio);
+            });
+        }
+
         [Fact]
         public void PlayGameInATrialSignsInThenChoosesStandardPlayAndStartsTheGame()
         {
             using (GameHarness game = new GameHarness())
             {
+                MainMenuScreen mainMenu = game.WaitFor<MainMenuScreen>();
                 game.Press(Keys.Enter);
                 Assert.NotNull(Gamer.SignedInGamers[PlayerIndex.One]);
                 Assert.IsType<MainMenuScreen>(game.Focused);
@@ -26,6 +42,8 @@ namespace AntMission.Tests
                 Assert.Equal(PlayerIndex.One, gameplay.ControllingPlayer);
                 Assert.Equal(1, GameHarness.Field<int>(gameplay, "gameType"));
                 Assert.Equal(new[] { gameplay }, game.Screens.GetScreens());
+                Assert.True(AudioReleased(mainMenu, typeof(MainMenuScreen)));
+                Assert.True(AudioReleased(mainMenu, typeof(MenuScreen)));
             }
         }
 
@@ -49,6 +67,7 @@ namespace AntMission.Tests
                 game.Press(Keys.Enter);
                 game.WaitGone<CreditsMenuScreen>();
                 Assert.IsType<MainMenuScreen>(game.Focused);
+                Assert.True(AudioReleased(credits, typeof(MenuScreen)));
             }
         }
 
