@@ -534,43 +534,49 @@ namespace AntMission
 
             StorageContainer container = sDevice.OpenContainer(HighScoresFilename);
 
-            // search the table for a slot that our new score fits into 
-            int slot = -1;
-            // Strict greater-than means a score equal to an existing entry is placed after it, so
-            // older scores win ties.
-            for (int i = 0; i < data.Count; i++)
+            try
             {
-                // does our score fit in this slot? 
-                if (score > data.Score[i])
+                // search the table for a slot that our new score fits into 
+                int slot = -1;
+                // Strict greater-than means a score equal to an existing entry is placed after it, so
+                // older scores win ties.
+                for (int i = 0; i < data.Count; i++)
                 {
-                    slot = i;
-                    break;
-                }
-            }
-
-            // did our score make it onto the chart? 
-            if (slot > -1)
-            {
-                newHighScore = true;
-                // starting at the back of the chart move the scores down 
-                for (int i = 9; i > slot; i--)
-                {
-                    data.PlayerName[i] = data.PlayerName[i - 1];
-                    data.Score[i] = data.Score[i - 1];
+                    // does our score fit in this slot? 
+                    if (score > data.Score[i])
+                    {
+                        slot = i;
+                        break;
+                    }
                 }
 
-                // insert the new score
-                data.PlayerName[slot] = player;
-                data.Score[slot] = score;
+                // did our score make it onto the chart? 
+                if (slot > -1)
+                {
+                    newHighScore = true;
+                    // starting at the back of the chart move the scores down 
+                    for (int i = 9; i > slot; i--)
+                    {
+                        data.PlayerName[i] = data.PlayerName[i - 1];
+                        data.Score[i] = data.Score[i - 1];
+                    }
 
-                // Save the data
-                SaveHighScores(container, data, HighScoresFilename);
+                    // insert the new score
+                    data.PlayerName[slot] = player;
+                    data.Score[slot] = score;
+
+                    // Save the data
+                    SaveHighScores(container, data, HighScoresFilename);
+                }
+
+                // Set even when the score does not make the table, which is the signal that the save
+                // step is finished.
+                scoreSaved = true;
             }
-
-            // Set even when the score does not make the table, which is the signal that the save
-            // step is finished.
-            scoreSaved = true;
-            container.Dispose();
+            finally
+            {
+                container.Dispose();
+            }
         }
 
 
@@ -606,28 +612,33 @@ namespace AntMission
             // Open a storage container
             StorageContainer container = sDevice.OpenContainer(filename);
 
-            // Get the path of the save game
-            string filePath = Path.Combine(container.Path, filename);
-
-            // Open the file
-            FileStream stream = File.Open(filePath, FileMode.Open,
-                                                         FileAccess.Read);
-
             HighScoreData data;
             try
             {
-                // Read the data from the file
-                XmlSerializer serializer = new XmlSerializer(typeof(HighScoreData));
-                data = (HighScoreData)serializer.Deserialize(stream);
+                // Get the path of the save game
+                string filePath = Path.Combine(container.Path, filename);
+
+                // Open the file
+                FileStream stream = File.Open(filePath, FileMode.Open,
+                                                             FileAccess.Read);
+
+                try
+                {
+                    // Read the data from the file
+                    XmlSerializer serializer = new XmlSerializer(typeof(HighScoreData));
+                    data = (HighScoreData)serializer.Deserialize(stream);
+                }
+                finally
+                {
+                    // Close the file
+                    stream.Close();
+                }
             }
             finally
             {
-                // Close the file
-                stream.Close();
+                // Dispose the container
+                container.Dispose();
             }
-
-            // Dispose the container
-            container.Dispose();
             return data;
         }
 

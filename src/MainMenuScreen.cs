@@ -439,7 +439,8 @@ namespace AntMission
 
 
             StorageContainer container = sDevice.OpenContainer(HighScoresFilename);
-
+            try
+            {
                 // Get the path of the save game
 
                 string fullPath = Path.Combine(container.Path, HighScoresFilename);
@@ -486,9 +487,12 @@ namespace AntMission
 
                     SaveHighScores(container, data, HighScoresFilename);
                 }
-
+            }
+            finally
+            {
                 // Disposing the container commits its writes to the device.
                 container.Dispose();
+            }
 
 
         }

@@ -36,19 +36,14 @@ namespace AntMission
         /// </summary>
         public override void LoadContent()
         {
-            StorageContainer container = device.OpenContainer(HighScoresFilename);
-
-            string fullPath = Path.Combine(container.Path, HighScoresFilename);
-
             MainMenuScreen.HighScoreData data;
 
-            using (FileStream stream = File.Open(fullPath, FileMode.Open, FileAccess.Read))
+            using (StorageContainer container = device.OpenContainer(HighScoresFilename))
+            using (FileStream stream = File.Open(Path.Combine(container.Path, HighScoresFilename), FileMode.Open, FileAccess.Read))
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(MainMenuScreen.HighScoreData));
                 data = (MainMenuScreen.HighScoreData)serializer.Deserialize(stream);
             }
-
-            container.Dispose();
 
             for (int i = 0; i < data.Count; i++)
             {
