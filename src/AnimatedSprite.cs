@@ -74,7 +74,7 @@ namespace AntMission
         /// </summary>
         public void Draw(SpriteBatch spriteBatch,
                   Vector2 location,
-                  SpriteEffects SpriteEffect)
+                  SpriteEffects spriteEffect)
         {
             // Calculate the dimensions of each source frame
             int frameWidth = Texture.Width / Columns;
@@ -84,12 +84,10 @@ namespace AntMission
 
             // Calculate which row and column we should read our source from
             // Note: currentFrame / Columns calculates the integer division (the floor) result
-            int currentRow = (int)((float)currentFrame / (float)Columns);
+            int currentRow = currentFrame / Columns;
 
             // Note: currentFrame % Columns calculates the remainder of the currentFrame / Columns division
             int currentColumn = currentFrame % Columns;
-
-            SpriteEffects spriteEffect = SpriteEffect;
 
             // Create the source rectangle
             Rectangle sourceRectangle = new Rectangle(
@@ -102,7 +100,7 @@ namespace AntMission
             spriteBatch.Draw(
                 Texture,
                 // position
-                new Vector2(location.X, location.Y),
+                location,
                 // source rectangle
                 sourceRectangle,
                 // color tint
