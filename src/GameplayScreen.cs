@@ -211,7 +211,7 @@ namespace AntMission
             gameType = gType;
             TransitionOnTime = TimeSpan.FromSeconds(1.5);
             TransitionOffTime = TimeSpan.FromSeconds(0.5);
-            Guide.NotificationPosition = Microsoft.Xna.Framework.GamerServices.NotificationPosition.TopCenter;
+            Guide.NotificationPosition = NotificationPosition.TopCenter;
         }
 
         #region Initialization
@@ -755,8 +755,8 @@ namespace AntMission
                         {
                             if (dropper >= 5)
                             {
-                                int startY = (int)AntMissionGame.RandomBetween(1, 5);
-                                rainDrop[x].Drop(startY);
+                                int column = (int)AntMissionGame.RandomBetween(1, 5);
+                                rainDrop[x].Drop(column);
                                 justDropped++;
                             }
                         }
@@ -1076,8 +1076,7 @@ namespace AntMission
             GamePadState gamePadState = input.CurrentGamePadStates[playerIndex];
             GamePadState gamePadStateOld = input.LastGamePadStates[playerIndex];
 
-            GamePadThumbSticks rTS = gamePadState.ThumbSticks;
-            Vector2 rTSPos = rTS.Right;
+            Vector2 rTSPos = gamePadState.ThumbSticks.Right;
             Vector2 lTSPos = gamePadState.ThumbSticks.Left;
 
             // Pause only when a pad that had been connected goes away, so playing with a keyboard
