@@ -203,9 +203,9 @@ namespace AntMission
 
                             //storage stuff
 
-                            MyStorageState test = new MyStorageState();
+                            MyStorageState storageState = new MyStorageState();
 
-                            Guide.BeginShowStorageDeviceSelector(GetSDevice, test);
+                            Guide.BeginShowStorageDeviceSelector(GetSDevice, storageState);
 
 
                         }
@@ -352,9 +352,9 @@ namespace AntMission
 
                                     //storage stuff
 
-                                    MyStorageState test = new MyStorageState();
+                                    MyStorageState storageState = new MyStorageState();
 
-                                    Guide.BeginShowStorageDeviceSelector(GetSDevice, test);
+                                    Guide.BeginShowStorageDeviceSelector(GetSDevice, storageState);
 
 
                                 }
