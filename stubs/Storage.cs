@@ -36,7 +36,7 @@ namespace Microsoft.Xna.Framework.Storage
 
         public StorageContainer OpenContainer(string titleName)
         {
-            string containerPath = System.IO.Path.Combine(path, titleName);
+            string containerPath = Path.Combine(path, titleName);
             Directory.CreateDirectory(containerPath);
             return new StorageContainer(containerPath);
         }
